@@ -6,13 +6,13 @@ internal partial class Module
     [DllImportAttribute("USER32", SetLastError=true, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute]
     public extern static unsafe int DefWindowProcA(HWND__* hWnd, uint msg, uint wParam, int lParam);
 
-    [DllImportAttribute("gdi32", SetLastError=false, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute ]
+    [DllImportAttribute("USER32", SetLastError=false, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute ]
     public extern static unsafe int ReleaseDC(HWND__* hWnd, HDC__* hDC);
 
     [DllImportAttribute("OPENGL32", SetLastError=false, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute ]
     public extern static unsafe int wglDeleteContext(HGLRC__* hRC);
 
-    [DllImportAttribute("gdi32", SetLastError=false, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute ]
+    [DllImportAttribute("USER32", SetLastError=false, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute ]
     public extern static unsafe int ChangeDisplaySettingsA(_devicemodeA* devMode, uint flags);
 
     [DllImportAttribute("USER32", SetLastError=false, CallingConvention=CallingConvention.StdCall), SuppressUnmanagedCodeSecurityAttribute ]

@@ -48,7 +48,7 @@ internal partial class Module
         }
     }
 
-    static unsafe bool CreateGLWindow(HINSTANCE__* hInstance, int nCmdShow)
+    public static unsafe bool CreateGLWindow(HINSTANCE__* hInstance, int nCmdShow)
     {
         fixed (byte* className = "OpenGL"u8, title = "Sine wave ribbon"u8)
         {
@@ -139,7 +139,7 @@ internal partial class Module
         return false;
     }
 
-    static unsafe int WndProc(HWND__* hWnd, uint msg, uint wParam, int lParam)
+    public static unsafe int WndProc(HWND__* hWnd, uint msg, uint wParam, int lParam)
     {
         switch (msg)
         {
